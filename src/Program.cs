@@ -33,7 +33,7 @@ namespace ServiceInstUtil {
          bool hasAdministrativeRight = pricipal.IsInRole(WindowsBuiltInRole.Administrator);
          try {  
             // Install / Uninstall W7 Caller ID Service.
-            var startinfo = new ProcessStartInfo(runtimeDir + "InstallUtil", installArgs);
+            var startinfo = new ProcessStartInfo(Path.Combine(runtimeDir, "InstallUtil"), installArgs);
             // The "runas" verb only takes effect with UseShellExecute true, so that flag must stay
             // set.
             startinfo.Verb = "runas";
