@@ -29,8 +29,8 @@ namespace ServiceInstUtil {
 
          string installArgs = arg + " W7CallerIDService.exe /LogFile=W7CallerIDService.log";
 
-         WindowsPrincipal pricipal = new WindowsPrincipal(WindowsIdentity.GetCurrent());
-         bool hasAdministrativeRight = pricipal.IsInRole(WindowsBuiltInRole.Administrator);
+         WindowsPrincipal principal = new WindowsPrincipal(WindowsIdentity.GetCurrent());
+         bool hasAdministrativeRight = principal.IsInRole(WindowsBuiltInRole.Administrator);
          try {  
             // Install / Uninstall W7 Caller ID Service.
             var startinfo = new ProcessStartInfo(Path.Combine(runtimeDir, "InstallUtil"), installArgs);
